@@ -1,0 +1,12 @@
+/// <summary>
+/// YES is 0, so a result that was never assigned reads as YES.
+/// </summary>
+public enum AndroidDialogResult
+{
+    YES = 0,
+    NO = 1,
+    RATED = 2,
+    REMIND = 3,
+    DECLINED = 4,
+    CLOSED = 5
+}
