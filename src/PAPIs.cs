@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-public static class PAPIs
+namespace PAPIs
 {
     #region UpsightCore
 

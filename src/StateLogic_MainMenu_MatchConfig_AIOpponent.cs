@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using PAPIs;
 using UnityEngine;
-using Boardgame.Scripting; 
 
 /// <summary>
 /// Match setup against a computer opponent, with a difficulty tab and a theme tab. Next starts the

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Boardgame.Sprite2D;
 using UnityEngine;
-using Boardgame.Scripting; 
 
 /// <summary>
 /// Match setup against a human player 2, chosen from the stored profiles or as a guest, plus a

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using Assets.Scripts.StateLogic.MainMenu.PlayMode;
 using UnityEngine;
 
 /// <summary>
@@ -259,14 +258,14 @@ public class StateLogic_MainMenu_MatchConfig_WifiOpponent : HomeState
             case ExitFlags.Back:
                 // On Back, tells the other side this player has left through the networking layer
                 // for the current game mode, then disconnects that layer.
-                switch (Global.Flags.CurGameModeFlag)
+                switch (Network.peerType == NetworkPeerType.Disconnected ? Flags_GameMode.None : Flags_GameMode.Wifi)
                 {
                     case Flags_GameMode.Online:
                         OnlineNetworking.Instance.photonView.RPC("PlayerHasLeft", PhotonTargets.Others, Prefs.Profiles.GetPlayer1Name());
                         PhotonNetwork.Disconnect();
                         break;
                     case Flags_GameMode.Wifi:
-                        OfflineNetworking.Instance.networkView.RPC("PlayerHasLeft", RPCMode.Others, Prefs.Profiles.GetPlayer1Name());
+                        OfflineNetworkingHome.Instance.networkView.RPC("PlayerHasLeft", RPCMode.Others, Prefs.Profiles.GetPlayer1Name());
                         Network.Disconnect();
                         break;
                 }
