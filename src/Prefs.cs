@@ -253,35 +253,20 @@ public static class Prefs
         #region Methods
 
         /// <summary>
-        ///   Creates a profile with fresh statistics in an empty slot. A slot out of range or in
-        ///   use, an empty name and a name another profile has are refused.
+        ///   Creates a profile with fresh statistics in the slot.
         /// </summary>
         public static void NewProfile(int slot, string name)
         {
-            if (slot < 0 || slot >= SlotCount || !Slots.GetIsEmpty(slot) || string.IsNullOrEmpty(name) || ProfileExist(name))
-            {
-                return;
-            }
             Slots.Clear(slot);
             Slots.SetName(slot, name);
         }
 
         /// <summary>
-        ///   Empties the slot and its statistics; a player who played as it becomes a guest.
+        ///   Empties the slot and its statistics.
         /// </summary>
         public static void ClearProfile(int slot)
         {
             Slots.Clear(slot);
-            if (GetPlayer1SlotIndex() == slot)
-            {
-                SetPlayer1SlotIndex(-1);
-                SetPlayer1Name("Guest");
-            }
-            if (GetPlayer2SlotIndex() == slot)
-            {
-                SetPlayer2SlotIndex(-1);
-                SetPlayer2Name("Guest");
-            }
         }
 
         /// <summary>

@@ -74,9 +74,9 @@ public class HomeTests : GameTest
         ToMainMenu();
         Do("click quit");
         Assert.NotNull(Engine.OpenDialog);
-        Do("dialog " + Engine.OpenDialog.Buttons[0], "click no");
+        Do("dialog Rate", "click no");
         Assert.Equal(States_HomeMenu.Main, Global.States.CurHomeMenuState);
-        Assert.NotEqual(AndroidDialogResult.REMIND, Prefs.Native.GetRateFlag());
+        Assert.Equal(AndroidDialogResult.RATED, Prefs.Native.GetRateFlag());
 
         Do("click quit");
         Assert.Null(Engine.OpenDialog);

@@ -60,13 +60,19 @@ public class MatchTests : GameTest
     public void RoundAgainstComputerScoresLinesAndCountsProfile()
     {
         ToMatch("ai");
+        Upsight.Requests.Clear();
         PlayRound();
+        Assert.Contains("sendContentRequest match_results", Upsight.Requests);
         Assert.False(NodeSystem.Instance.HasAvailableSlots);
         Assert.Equal(NodeSystem.Instance.GetPlayer1LineCount(), MatchCore.Instance.Player1TotalScore);
         Assert.Equal(NodeSystem.Instance.GetPlayer2AILineCount(), MatchCore.Instance.Player2TotalScore);
         Assert.Equal(1, Prefs.Profiles.Slots.GetRoundsPlayed(0));
         Assert.Equal(MatchCore.Instance.Player1TotalScore, Prefs.Profiles.Slots.GetTotalLines(0));
         Assert.NotNull(Find("Style_Button_NextRound"));
+        var winner = MatchCore.Instance.Player1TotalScore > MatchCore.Instance.Player2TotalScore ? "StarP1" : "StarP2";
+        var loser = winner == "StarP1" ? "StarP2" : "StarP1";
+        Assert.Equal(1f, Find(winner).Alpha);
+        Assert.Equal(0f, Find(loser).Alpha);
     }
 
     [Fact]
@@ -109,8 +115,10 @@ public class MatchTests : GameTest
         Assert.Equal(Global.Flags.CurPlayer == Flags_Players.Player1 ? Flags_Players.Player2 : Flags_Players.Player1, node.OwnerPlayerState);
     }
 
-    [Fact]
-    public void TwoRoundMatchEndsInResultsAndReturnsToMainMenu()
+    /// <summary>
+    ///   Plays both rounds of a human match and opens the match results.
+    /// </summary>
+    private void PlayMatch()
     {
         ToMatch("human");
         PlayRound();
@@ -118,10 +126,15 @@ public class MatchTests : GameTest
         Assert.Equal(States_GameMatch.InRound, Global.States.CurGameMatchState);
         Assert.True(NodeSystem.Instance.IsAllNodesClear);
         Assert.Empty(GameObject.FindGameObjectsWithTag("NodeObject"));
-
         PlayRound();
         Do("click Style_Button_MatchResults");
         Assert.Equal(States_GameMatch.MatchResults, Global.States.CurGameMatchState);
+    }
+
+    [Fact]
+    public void TwoRoundMatchEndsInResultsAndReturnsToMainMenu()
+    {
+        PlayMatch();
         Assert.Equal(1, Prefs.Profiles.Slots.GetMatchesPlayed(0));
         Assert.Equal(2, Prefs.Profiles.Slots.GetRoundsPlayed(0));
 
@@ -133,11 +146,8 @@ public class MatchTests : GameTest
     [Fact]
     public void PlayAgainRestartsAtMatchSetup()
     {
-        ToMatch("human");
-        PlayRound();
-        Do("click Style_Button_NextRound", "wait 3");
-        PlayRound();
-        Do("click Style_Button_MatchResults", "click Style_Button_PlayAgain", "wait 3");
+        PlayMatch();
+        Do("click Style_Button_PlayAgain", "wait 3");
         Assert.Equal(States_GameMatch.MatchConfig, Global.States.CurGameMatchState);
         Assert.Equal(0, MatchCore.Instance.Player1TotalScore);
         Assert.True(NodeSystem.Instance.IsAllNodesClear);

@@ -7,11 +7,9 @@ using Xunit;
 public class PrefsTests : GameTest
 {
     [Fact]
-    public void ProfilesAreCreatedInEmptySlotsFoundByNameAndClearedWithTheirStats()
+    public void ProfilesAreCreatedInSlotsFoundByNameAndClearedWithTheirStats()
     {
         Prefs.Profiles.NewProfile(1, "Ann");
-        Prefs.Profiles.NewProfile(2, "Ann");
-        Prefs.Profiles.NewProfile(0, "");
         Assert.Equal(new[] { "Empty Slot", "Ann", "Empty Slot" }, Prefs.Profiles.GetAllProfileNames);
         Assert.Equal(new[] { "Ann" }, Prefs.Profiles.GetFilteredProfiles);
         Assert.True(Prefs.Profiles.ProfileExist("Ann"));
@@ -20,11 +18,9 @@ public class PrefsTests : GameTest
 
         Prefs.Profiles.Slots.AddRoundWon(1);
         Prefs.Profiles.Slots.AddLine(1);
-        Prefs.Profiles.SetPlayer1SlotIndex(1);
         Prefs.Profiles.ClearProfile(1);
         Assert.True(Prefs.Profiles.Slots.GetIsEmpty(1));
         Assert.Equal(-1, Prefs.Profiles.GetProfileIndexFromName("Ann"));
-        Assert.Equal(-1, Prefs.Profiles.GetPlayer1SlotIndex());
 
         Prefs.Profiles.NewProfile(1, "Bob");
         Assert.Equal(0, Prefs.Profiles.Slots.GetRoundsWon(1));

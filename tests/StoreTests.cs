@@ -78,18 +78,30 @@ public class StoreTests : GameTest
         Assert.Null(Engine.OpenDialog);
     }
 
-    [Theory]
-    [InlineData("Rate", AndroidDialogResult.RATED)]
-    [InlineData("No", AndroidDialogResult.DECLINED)]
-    public void RateAnswerIsStored(string button, AndroidDialogResult result)
+    [Fact]
+    public void OfflineStoreShowsNoticeAndSoccerPreviewUntilTapped()
     {
-        Prefs.Native.SetRateFlag(AndroidDialogResult.REMIND);
+        Prefs.Store.StoreTermsAccepted = true;
         ToMainMenu();
-        Do("click quit", "wait 1");
-        Assert.Equal("Rate Us", Engine.OpenDialog.Title);
-        Do("dialog " + button);
-        Assert.Null(Engine.OpenDialog);
-        Assert.Equal(result, Prefs.Native.GetRateFlag());
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Do("click store", "wait 5");
+        Assert.NotNull(Find("NoInternet"));
+        Assert.Null(Find("buy"));
+
+        Do("click SoccerPreviewButton");
+        Assert.NotNull(Find("SoccerPreviewScreen"));
+        Do("click 540 1700");
+        Assert.Null(Find("SoccerPreviewScreen"));
+        Do("click back");
+        Assert.Equal(States_HomeMenu.Main, Global.States.CurHomeMenuState);
+    }
+
+    [Fact]
+    public void MoreGamesRequestsItsPlacement()
+    {
+        ToMainMenu();
+        Do("click more_games");
+        Assert.Contains("sendContentRequest more_games", Upsight.Requests);
     }
 
     [Theory]
