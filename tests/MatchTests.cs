@@ -69,10 +69,10 @@ public class MatchTests : GameTest
         Assert.Equal(1, Prefs.Profiles.Slots.GetRoundsPlayed(0));
         Assert.Equal(MatchCore.Instance.Player1TotalScore, Prefs.Profiles.Slots.GetTotalLines(0));
         Assert.NotNull(Find("Style_Button_NextRound"));
-        var winner = MatchCore.Instance.Player1TotalScore > MatchCore.Instance.Player2TotalScore ? "StarP1" : "StarP2";
-        var loser = winner == "StarP1" ? "StarP2" : "StarP1";
-        Assert.Equal(1f, Find(winner).Alpha);
-        Assert.Equal(0f, Find(loser).Alpha);
+        var player1 = MatchCore.Instance.Player1TotalScore;
+        var player2 = MatchCore.Instance.Player2TotalScore;
+        Assert.Equal(player1 > player2 ? 1f : 0f, Find("StarP1").Alpha);
+        Assert.Equal(player2 > player1 ? 1f : 0f, Find("StarP2").Alpha);
     }
 
     [Fact]
