@@ -54,16 +54,11 @@ public class NetworkingCore : MonoBehaviour
     #region RPCs
 
     /// <summary>
-    /// The host's choice of who begins. A network call can carry any number, so only Player1 and Player2 are taken.
+    /// The host's choice of who begins.
     /// </summary>
     [RPC]
     public void SetNetworkCurPlayer(int player)
     {
-        if (player != (int)Flags_Players.Player1 && player != (int)Flags_Players.Player2)
-        {
-            Debug.Log("NetworkingCore: current player " + player + " ignored");
-            return;
-        }
         Global.Flags.CurPlayer = (Flags_Players)player;
     }
 

@@ -122,7 +122,9 @@ public class MatchTests : GameTest
     {
         ToMatch("human");
         PlayRound();
+        var piece = GameObject.FindGameObjectsWithTag("NodeObject")[0];
         Do("click Style_Button_NextRound", "wait 3");
+        Assert.Equal("Exit", piece.GetComponent<Animator>().LastTrigger);
         Assert.Equal(States_GameMatch.InRound, Global.States.CurGameMatchState);
         Assert.True(NodeSystem.Instance.IsAllNodesClear);
         Assert.Empty(GameObject.FindGameObjectsWithTag("NodeObject"));
@@ -169,13 +171,16 @@ public class MatchTests : GameTest
         ToMatch("human");
         Do("click StyleButtonPause");
         Assert.Equal(States_GameMatch.Paused, Global.States.CurGameMatchState);
-        Do("click StylePauseToggleInvertCam", "click StylePauseToggleActionCam", "click StylePauseToggleMuteMusic");
+        Do("click StylePauseToggleInvertCam", "click StylePauseToggleActionCam", "click StylePauseToggleMuteMusic", "click StylePauseToggleMuteSFX");
         Assert.True(Prefs.Options.InvertCam);
         Assert.True(Prefs.Options.EnableAICam);
         Assert.True(MatchCore.Instance.GetComponents<AudioSource>()[0].mute);
 
         Do("click StylePauseButtonResume");
         Assert.Equal(States_GameMatch.InRound, Global.States.CurGameMatchState);
+        AudioSource.ClipsPlayedAtPoint.Clear();
+        Place(FreeNode());
+        Assert.Empty(AudioSource.ClipsPlayedAtPoint);
         Do("click StyleButtonPause", "click StylePauseButonQuit");
         Assert.Equal("Home", Application.loadedLevelName);
     }

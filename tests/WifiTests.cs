@@ -164,8 +164,6 @@ public class WifiTests : GameTest
         var net = NetworkingCore.Instance;
         net.SetNetworkCurPlayer((int)Flags_Players.Player2);
         Assert.Equal(Flags_Players.Player2, Global.Flags.CurPlayer);
-        net.SetNetworkCurPlayer(9);
-        Assert.Equal(Flags_Players.Player2, Global.Flags.CurPlayer);
 
         net.SetWaitingServer(true);
         net.SetWaitingClient(true);

@@ -1,15 +1,14 @@
 // Stand-in for the Android plug-in's event object: what a dispatcher hands to its listeners.
 
 /// <summary>
-///   An event of a dispatcher: its name, the data it carries and the dispatcher that sent it.
+///   An event of a dispatcher: the data it carries and the dispatcher that sent it.
 /// </summary>
 public class CEvent
 {
     #region Constructors
 
-    public CEvent(string name, object data, EventDispatcherBase dispatcher)
+    public CEvent(object data, EventDispatcherBase dispatcher)
     {
-        this.name = name;
         this.data = data;
         this.dispatcher = dispatcher;
     }
@@ -17,11 +16,6 @@ public class CEvent
     #endregion Constructors
 
     #region Properties
-
-    /// <summary>
-    ///   The event's name, e.g. "complete".
-    /// </summary>
-    public string name { get; private set; }
 
     /// <summary>
     ///   What the event carries (a dialog result as an int, a BillingResult, ...); null when nothing.

@@ -46,7 +46,7 @@ public class EventDispatcherBase
         {
             return;
         }
-        var e = new CEvent(eventName, data, this);
+        var e = new CEvent(data, this);
         foreach (var handler in handlers.ToArray())
         {
             handler(e);

@@ -14,10 +14,6 @@ public sealed class FB
     /// </summary>
     public abstract class CompiledFacebookLoader
     {
-        protected CompiledFacebookLoader()
-        {
-        }
-
         /// <summary>
         ///   The platform's implementation.
         /// </summary>

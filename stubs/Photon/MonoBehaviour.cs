@@ -1,5 +1,4 @@
 // Stand-in for the Photon client's Photon.MonoBehaviour: an engine behaviour with its object's PhotonView at hand.
-using UnityEngine;
 
 namespace Photon
 {

@@ -1,7 +1,6 @@
 // Stand-in for the Photon client's PhotonNetwork: connects to the cloud stand-in (stubs/PhotonServer) at
 // GAME_CLOUD_ADDRESS, keeps the lobby's room list and the room joined, and broadcasts the client's events.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;

@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public bool mute { get; set; }
 
-        public bool isPlaying { get; private set; }
-
         /// <summary>
         ///   How many times Play was called.
         /// </summary>
@@ -35,7 +33,6 @@ namespace UnityEngine
 
         public void Play()
         {
-            isPlaying = true;
             PlayCount++;
         }
 

@@ -27,12 +27,6 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         /// <summary>
         ///   The object's NetworkView, or null.
         /// </summary>

@@ -75,29 +75,14 @@ namespace UnityEngine
             return GUI.Button(Next(options, DefaultHeight), text, style);
         }
 
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
-        {
-            return Toggle(value, text, GUI.skin.toggle, options);
-        }
-
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options)
         {
             return GUI.Toggle(Next(options, DefaultHeight), value, text, style);
         }
 
-        public static string TextField(string text, params GUILayoutOption[] options)
-        {
-            return TextField(text, GUI.skin.textField, options);
-        }
-
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options)
         {
             return GUI.TextField(Next(options, DefaultHeight), text, style);
-        }
-
-        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
-        {
-            return SelectionGrid(selected, texts, xCount, GUI.skin.button, options);
         }
 
         /// <summary>

@@ -32,16 +32,6 @@ namespace UnityEngine
             get { return GetStyle("box"); }
         }
 
-        public GUIStyle textField
-        {
-            get { return GetStyle("textfield"); }
-        }
-
-        public GUIStyle toggle
-        {
-            get { return GetStyle("toggle"); }
-        }
-
         #endregion Properties
 
         #region Methods

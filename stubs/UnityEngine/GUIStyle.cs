@@ -9,10 +9,6 @@ namespace UnityEngine
     {
         #region Constructors
 
-        public GUIStyle()
-        {
-        }
-
         internal GUIStyle(string name)
         {
             this.name = name;

@@ -122,17 +122,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        ///   Calls the method on every behaviour of this object that has it.
-        /// </summary>
-        public void SendMessage(string methodName, object value = null)
-        {
-            if (!Engine.Call(this, methodName, value == null ? new object[0] : new[] { value }))
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-            }
-        }
-
-        /// <summary>
         ///   A copy of this object in the scene: same tag, shallow copies of the components, named "name(Clone)".
         /// </summary>
         internal GameObject CloneIntoScene(Vector3? position, Quaternion? rotation)

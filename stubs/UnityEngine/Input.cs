@@ -30,14 +30,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        ///   The pointer in screen pixels from the bottom left, as the engine reports it.
-        /// </summary>
-        public static Vector3 mousePosition
-        {
-            get { return new Vector3(_current.Point.x, UnityEngine.Screen.height - _current.Point.y, 0); }
-        }
-
-        /// <summary>
         ///   One finger while it is down and in the frame it lifts, on a touch platform.
         /// </summary>
         public static int touchCount
@@ -102,14 +94,9 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            var phase = _current.Held && !_previous.Held ? TouchPhase.Began
-                : !_current.Held ? TouchPhase.Ended
-                : _current.Delta.x != 0 || _current.Delta.y != 0 ? TouchPhase.Moved : TouchPhase.Stationary;
             return new Touch
             {
-                position = mousePosition,
-                deltaPosition = _current.Delta,
-                phase = phase
+                deltaPosition = _current.Delta
             };
         }
 
@@ -157,20 +144,6 @@ namespace UnityEngine
     /// </summary>
     public struct Touch
     {
-        public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
-    }
-
-    /// <summary>
-    ///   Where a finger is in its press.
-    /// </summary>
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
     }
 }

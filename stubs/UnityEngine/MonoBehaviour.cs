@@ -29,14 +29,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        /// <summary>
-        ///   Stops every coroutine this behaviour started.
-        /// </summary>
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
-
         #endregion Methods
     }
 }

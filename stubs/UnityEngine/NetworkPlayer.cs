@@ -1,7 +1,5 @@
 // Stand-in for the engine's NetworkPlayer: one game in the legacy networking (the server is 0).
 
-using System.Globalization;
-
 namespace UnityEngine
 {
     /// <summary>
@@ -32,14 +30,5 @@ namespace UnityEngine
         public string ipAddress { get; }
 
         #endregion Properties
-
-        #region Methods
-
-        public override string ToString()
-        {
-            return Id.ToString(CultureInfo.InvariantCulture);
-        }
-
-        #endregion Methods
     }
 }

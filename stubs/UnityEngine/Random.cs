@@ -23,14 +23,6 @@ namespace UnityEngine
             return max <= min ? min : _random.Next(min, max);
         }
 
-        /// <summary>
-        ///   A float from min to max, both inclusive.
-        /// </summary>
-        public static float Range(float min, float max)
-        {
-            return min + (float)_random.NextDouble() * (max - min);
-        }
-
         #endregion Methods
     }
 }

@@ -40,16 +40,6 @@ namespace UnityEngine
             return new Vector2(a.x / d, a.y / d);
         }
 
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", x, y);
-        }
-
         #endregion Methods
     }
 }
