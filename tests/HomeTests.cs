@@ -136,14 +136,15 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void HumanSetupLoadsTheThemeWithTheChosenOpponent()
+    public void HumanSetupLoadsTheChosenThemeWithTheChosenOpponent()
     {
         Prefs.Profiles.NewProfile(1, "Bob");
+        Prefs.Store.Themes.Soccer = true;
         ToMainMenu();
         Do("click play", "click human");
         Assert.NotNull(Find("Guest"));
-        Do("click Bob", "click next");
-        Assert.Equal("Default", Application.loadedLevelName);
+        Do("click Bob", "click Theme", "click theme_soccer", "click next");
+        Assert.Equal("Soccer", Application.loadedLevelName);
         Assert.Equal("Bob", Prefs.Profiles.GetPlayer2Name());
         Assert.Equal(1, Prefs.Profiles.GetPlayer2SlotIndex());
         Assert.Equal(Flags_GameMode.Human, Global.Flags.CurGameModeFlag);
