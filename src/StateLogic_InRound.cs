@@ -175,6 +175,7 @@ public class StateLogic_InRound : MatchState
     /// </summary>
     public IEnumerator Enter()
     {
+        this._player2Name.Text = Prefs.Profiles.GetPlayer2Name();
 
 		if (Global.Flags.CurGameModeFlag == Flags_GameMode.Wifi) 
 		{
@@ -199,9 +200,7 @@ public class StateLogic_InRound : MatchState
 			
 			if (PhotonNetwork.isNonMasterClientInRoom)
 			{
-				// Both Photon roles send SetWaitingServer here, while the Wifi branch splits
-				// between server and client RPCs.
-				OnlineNetworking.Instance.photonView.RPC("SetWaitingServer", PhotonTargets.OthersBuffered, false);
+				OnlineNetworking.Instance.photonView.RPC("SetWaitingClient", PhotonTargets.OthersBuffered, false);
 			}
 		}
 
@@ -251,7 +250,7 @@ public class StateLogic_InRound : MatchState
 			
 			if (PhotonNetwork.isNonMasterClientInRoom)
 			{
-				OnlineNetworking.Instance.photonView.RPC("SetWaitingServer", PhotonTargets.OthersBuffered, true);
+				OnlineNetworking.Instance.photonView.RPC("SetWaitingClient", PhotonTargets.OthersBuffered, true);
 			}
 		}
 

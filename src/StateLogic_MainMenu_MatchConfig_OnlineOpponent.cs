@@ -175,7 +175,7 @@ public class StateLogic_MainMenu_MatchConfig_OnlineOpponent : HomeState
                         {
                             // Rooms hold at most two players, which is the count the Joined view
                             // waits for before showing Next.
-                            PhotonNetwork.CreateRoom(_gameName, new RoomOptions { maxPlayers = 2, isOpen = isPrivate }, null);
+                            PhotonNetwork.CreateRoom(_gameName, new RoomOptions { maxPlayers = 2, isOpen = !isPrivate }, null);
                         }
                     }
                     else

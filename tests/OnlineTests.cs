@@ -71,6 +71,9 @@ public class OnlineTests : GameTest, IDisposable
     private static void PeerMoves(Peer peer)
     {
         Until(() => Global.Flags.CurPlayer == Flags_Players.Player2 && !NodeSystem.Instance.IsBusy);
+        // The round's header shows the other player's name, stored on entering the match.
+        Engine.Frame();
+        Assert.NotNull(ConsolePlayer.Find("Bob"));
         peer.Rpc("NodeSystem", "SetPlayer2Owner", "['int',0],['int',0],['int',0]");
         peer.Rpc("NodeSystem", "PlaceNodeForPlayer2AndAI", "['Vector3',[-1,-2,-1]],['int',0],['int',0],['int',0]");
         Until(() => NodeSystem.Instance.GetNodeOwner(0, 0, 0) == Flags_Players.Player2 && Global.Flags.CurPlayer == Flags_Players.Player1);
@@ -89,6 +92,8 @@ public class OnlineTests : GameTest, IDisposable
         Assert.True(PhotonNetwork.isMasterClient);
 
         var peer = Connect();
+        // Made with the private toggle off, the room is offered as open to a random join.
+        Assert.True(peer.Has(m => (string)m["op"] == "lobby" && m["rooms"].AsArray().Any(r => (string)r["room"] == room && (bool)r["open"])));
         peer.Send("{'op':'join','room':'" + room + "','name':'Bob'}");
         Until(() => Find("next") != null);
         Assert.NotNull(Find("Guest"));
@@ -121,6 +126,12 @@ public class OnlineTests : GameTest, IDisposable
             PeerMoves(peer);
         }
 
+        // The other side still on its round results: the master waits for it.
+        peer.Rpc("Network", "SetWaitingClient", "['bool',true]");
+        Until(() => Find("Waiting for orther player...") != null);
+        peer.Rpc("Network", "SetWaitingClient", "['bool',false]");
+        Until(() => Find("Waiting for orther player...") == null);
+
         peer.Rpc("Network", "PlayerDisconnected", "['string','Bob']");
         peer.Quit();
         Until(() => Find("Home") != null);
@@ -131,7 +142,7 @@ public class OnlineTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void LobbyRefusesEmptyOrTakenNameAndMissingRoomButJoinsClosedRoomByName()
+    public void LobbyRefusesEmptyOrTakenNameAndMissingRoomButJoinsClosedRoomByNameAndTellsTheMasterItIsInTheRound()
     {
         UseCloud(CloudServer.Start(0));
         var peer = Connect();
@@ -158,6 +169,13 @@ public class OnlineTests : GameTest, IDisposable
         Assert.False(PhotonNetwork.isMasterClient);
         Assert.Equal("Bob", PhotonNetwork.otherPlayers.Single().name);
         Assert.Equal(2, PhotonNetwork.room.playerCount);
+
+        Do("click next");
+        Until(() => Global.States.CurGameMatchState == States_GameMatch.MatchConfig);
+        Do("click ready");
+        peer.Rpc("NetObject", "SetReadyRPC", "['bool',true]");
+        Until(() => peer.Has(Rpc("Network", "SetWaitingClient")));
+        Assert.False(peer.Has(Rpc("Network", "SetWaitingServer")));
     }
 
     [Fact]

@@ -105,7 +105,7 @@ namespace PhotonServer
             {
                 // The listener was stopped.
             }
-            catch (ObjectDisposedException)
+            catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
             {
             }
         }
