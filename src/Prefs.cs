@@ -117,8 +117,7 @@ public static class Prefs
         /// </summary>
         public static void SetGameModeFlag(Flags_GameMode mode)
         {
-            PlayerPrefs.SetString(GameModeKey, mode.ToString());
-            PlayerPrefs.Save();
+            SetString(GameModeKey, mode.ToString());
         }
 
         /// <summary>
@@ -194,8 +193,7 @@ public static class Prefs
 
             internal static void SetName(int slot, string name)
             {
-                PlayerPrefs.SetString(Key(slot, "name"), name);
-                PlayerPrefs.Save();
+                SetString(Key(slot, "name"), name);
             }
 
             private static void Add(int slot, string value)

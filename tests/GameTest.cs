@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,30 @@ public abstract class GameTest : IDisposable
     protected DrawnControl Find(string name)
     {
         return ConsolePlayer.Find(name);
+    }
+
+    /// <summary>
+    ///   From the title to the main menu, as a player taps after a second.
+    /// </summary>
+    protected void ToMainMenu()
+    {
+        Start();
+        Do("wait 1", "click 540 960");
+        Assert.Equal(States_HomeMenu.Main, Global.States.CurHomeMenuState);
+    }
+
+    /// <summary>
+    ///   Steps frames, sleeping a little for the network, until done (at most 5 s).
+    /// </summary>
+    protected static void Until(Func<bool> done)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.ElapsedMilliseconds < 5000)
+        {
+            Engine.Frame();
+            Thread.Sleep(2);
+        }
+        Assert.True(done());
     }
 
     public void Dispose()

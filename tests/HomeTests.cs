@@ -7,13 +7,6 @@ using Xunit;
 /// </summary>
 public class HomeTests : GameTest
 {
-    private void ToMainMenu()
-    {
-        Start();
-        Do("wait 1", "click 540 960");
-        Assert.Equal(States_HomeMenu.Main, Global.States.CurHomeMenuState);
-    }
-
     [Fact]
     public void TitleTakesTapOnlyAfterOneSecondAndShowsGuest()
     {

@@ -34,22 +34,8 @@ public class OnlineTests : GameTest, IDisposable
 
     private void EnterOnline()
     {
-        Start();
-        Do("wait 1", "click 540 960");
+        ToMainMenu();
         HomeCore.Instance.ChangeState(States_HomeMenu.MatchConfigOnlineOpponent);
-    }
-
-    /// <summary>
-    ///   Steps frames, giving the network threads a moment between them, until done (at most a few seconds).
-    /// </summary>
-    private static void Until(Func<bool> done)
-    {
-        for (var i = 0; i < 1500 && !done(); i++)
-        {
-            Engine.Frame();
-            Thread.Sleep(2);
-        }
-        Assert.True(done());
     }
 
     private Peer Connect()

@@ -17,13 +17,6 @@ public class StoreTests : GameTest
         get { return Singleton<AndroidInAppPurchaseManager>.instance; }
     }
 
-    private void ToMainMenu()
-    {
-        Start();
-        Do("wait 1", "click 540 960");
-        Assert.Equal(States_HomeMenu.Main, Global.States.CurHomeMenuState);
-    }
-
     [Theory]
     [InlineData("remove_ads", "buy", true, false, false)]
     [InlineData("online_play", "buy#2", false, true, false)]

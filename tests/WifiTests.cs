@@ -69,20 +69,6 @@ public class WifiTests : GameTest
         }
     }
 
-    /// <summary>
-    ///   Steps frames, sleeping a little for the network, until done (at most 5 s).
-    /// </summary>
-    private static void Until(Func<bool> done)
-    {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.ElapsedMilliseconds < 5000)
-        {
-            Engine.Frame();
-            Thread.Sleep(2);
-        }
-        Assert.True(done());
-    }
-
     private void ToWifiSetup()
     {
         Prefs.Profiles.NewProfile(0, "Ann");
