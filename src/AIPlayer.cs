@@ -11,7 +11,7 @@ public static class AIPlayer
     {
         if (NodeSystem.Instance.IsAllNodesClear)
         {
-            Node node = Prefs.MatchOptions.AIDifficulty == 2 ? NodeSystem.Instance.Nodes[1, 1, 1] : NodeSystem.Instance.Nodes[new System.Random().Next(2), new System.Random().Next(2), new System.Random().Next(2)]; 
+            Node node = Prefs.MatchOptions.AIDifficulty == 2 ? NodeSystem.Instance.Nodes[1, 1, 1] : NodeSystem.Instance.Nodes[UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(0, 2)]; 
             if (node != null) NodeSystem.Instance.PlaceNodeForPlayer2AndAI(new Vector3(node.PosX, node.PosY, node.PosZ), node.MatrixPosX, node.MatrixPosY, node.MatrixPosZ);
             if (node != null) node.OwnerPlayerState = Flags_Players.AI;
 

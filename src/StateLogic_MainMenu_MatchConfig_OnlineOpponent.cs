@@ -61,7 +61,8 @@ public class StateLogic_MainMenu_MatchConfig_OnlineOpponent : HomeState
     private RoomInfo[] openRooms;
     /// <summary>
     /// Set after the first room fetch in the lobby so the list is not re-fetched every OnGUI pass;
-    /// afterwards only the Refresh buttons update it.
+    /// afterwards only the Refresh buttons update it. Cleared outside the lobby and on Enter, so
+    /// reaching the lobby again fetches the list afresh.
     /// </summary>
     private bool roomRefreshed = false;
 
@@ -121,7 +122,7 @@ public class StateLogic_MainMenu_MatchConfig_OnlineOpponent : HomeState
     {
         rooms = PhotonNetwork.GetRoomList();
         totalRoomsCount = rooms.Length;
-        openRooms = rooms.Where(x => x.open).ToArray();
+        openRooms = rooms.Where(x => x.open && x.playerCount < x.maxPlayers).ToArray();
         openRoomsCount = openRooms.Length;
     }
 	/// <summary>
@@ -133,14 +134,18 @@ public class StateLogic_MainMenu_MatchConfig_OnlineOpponent : HomeState
         GUILayout.Label(PhotonNetwork.connectionStateDetailed.ToString(), getGlobalStyle("default_label_sub"), GUILayout.Width(1080f), GUILayout.Height(100f));
 
         GUILayout.Space(20f);
-        // PeerCreated means no connection has been started yet, so Retry starts one with the same
-        // version string as Enter uses.
-        if (PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated)
+        // PeerCreated means no connection has been started yet and Disconnected that it failed or
+        // dropped, so Retry starts one with the same version string as Enter uses.
+        if (PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated || PhotonNetwork.connectionStateDetailed == PeerState.Disconnected)
         {
             if (GUILayout.Button("Retry", getGlobalStyle("default_button"), GUILayout.Width(1080f), GUILayout.Height(200f)))
             {
                 PhotonNetwork.ConnectUsingSettings("0.1");
             }
+        }
+        if (PhotonNetwork.connectionStateDetailed != PeerState.JoinedLobby)
+        {
+            roomRefreshed = false;
         }
         if (PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby)
         {
@@ -306,12 +311,13 @@ public class StateLogic_MainMenu_MatchConfig_OnlineOpponent : HomeState
         PhotonNetwork.offlineMode = false;
         // Gives a default room name like "Room_4821"; Range with int bounds returns 0 to 9998.
         _gameName = string.Format("Room_{0}", UnityEngine.Random.Range(0, 9999));
-        // Connects only from the fresh PeerCreated state, so re-entering while already connected
-        // or in the lobby does not start a second connection.
-        if (PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated)
+        // Connects only from the fresh PeerCreated state or after a failed or dropped connection,
+        // so re-entering while already connected or in the lobby does not start a second connection.
+        if (PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated || PhotonNetwork.connectionStateDetailed == PeerState.Disconnected)
         {
             PhotonNetwork.ConnectUsingSettings("0.1");
         }
+        roomRefreshed = false;
         PhotonNetwork.playerName = Prefs.Profiles.GetPlayer1Name();
 
         // Staggered starts make the elements fade in one after another: background, then Back

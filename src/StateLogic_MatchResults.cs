@@ -118,8 +118,9 @@ using UnityEngine;
 		}
 		else if (Network.isClient) 
 		{
-			// The client sets its local flag to true but sends false to the server.
-			NetworkingCore.Instance.SetClientReadyRPC(true);
+			// The client clears its own ready flag and tells the server to clear its copy, as the
+			// server does.
+			NetworkingCore.Instance.SetClientReadyRPC(false);
 			OfflineNetworking.Instance.networkView.RPC("SetClientReadyRPC", RPCMode.OthersBuffered, false);
 		}
 

@@ -226,7 +226,7 @@ public class StateLogic_Store : HomeState
 		HomeCore.Instance.StartCoroutine(_imageProductPremium.Exit());
 		HomeCore.Instance.StartCoroutine(_imageProductThemeSoccer.Exit());
 		// Back button
-		HomeCore.Instance.StartCoroutine(_buttonBack.Enter());
+		HomeCore.Instance.StartCoroutine(_buttonBack.Exit());
 
 		// The state switches in the same frame the exit effects start, so they do not delay it.
 		HomeCore.Instance.ChangeState(States_HomeMenu.Main);

@@ -52,7 +52,7 @@ public class StateLogic_Terms : HomeState
 	public IEnumerator Exit()
 	{
 		HomeCore.Instance.StartCoroutine(_underConstruction.Exit());
-		HomeCore.Instance.StartCoroutine(_buttonBack.Enter());
+		HomeCore.Instance.StartCoroutine(_buttonBack.Exit());
 		// Gives the effects half a second before the state change.
 		yield return new WaitForSeconds(0.5f);
 

@@ -124,7 +124,7 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Contains("Bob", MatchCore.Instance.message);
         Do("click Home");
         Until(() => Application.loadedLevelName == "Home");
-        Assert.Equal(PeerState.PeerCreated, PhotonNetwork.connectionStateDetailed);
+        Assert.Equal(PeerState.Disconnected, PhotonNetwork.connectionStateDetailed);
     }
 
     [Fact]
@@ -165,7 +165,7 @@ public class OnlineTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void WithNoCloudTheScreenShowsPeerCreatedAndRetryReachesTheLobbyLater()
+    public void WithNoCloudOrADroppedOneRetryOrReenteringReachesTheLobby()
     {
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
@@ -177,6 +177,15 @@ public class OnlineTests : GameTest, IDisposable
 
         CloudServer.Start(_port);
         Do("click Retry");
+        Until(() => Find("JoinedLobby") != null);
+
+        // The cloud drops the connection: Retry is offered, and leaving and coming back connects again.
+        CloudServer.Stop();
+        Until(() => Find("Retry") != null);
+        Assert.NotNull(Find("Disconnected"));
+        CloudServer.Start(_port);
+        Do("click back");
+        HomeCore.Instance.ChangeState(States_HomeMenu.MatchConfigOnlineOpponent);
         Until(() => Find("JoinedLobby") != null);
     }
 

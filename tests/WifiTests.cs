@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading;
@@ -141,6 +142,37 @@ public class WifiTests : GameTest
         Do("click back");
         Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
         Assert.Equal(States_HomeMenu.Play, Global.States.CurHomeMenuState);
+    }
+
+    [Fact]
+    public void ClientOnTheMatchResultsClearsItsReadyFlagAndTellsTheHost()
+    {
+        var host = new TcpListener(IPAddress.Loopback, 5050);
+        host.Start();
+        try
+        {
+            Start("Default");
+            Network.Connect("127.0.0.1", 5050);
+            using (var game = host.AcceptTcpClient())
+            {
+                new StreamWriter(game.GetStream()) { AutoFlush = true, NewLine = "\n" }.WriteLine("{\"player\":1}");
+                Until(() => Network.isClient);
+                NetworkingCore.Instance.SetClientReadyRPC(true);
+                MatchCore.Instance.ChangeState(States_GameMatch.MatchResults);
+                Assert.False(NetworkingCore.Instance.IsClientReady);
+                game.ReceiveTimeout = 5000;
+                var reader = new StreamReader(game.GetStream());
+                string line;
+                while (!(line = reader.ReadLine()).Contains("SetClientReadyRPC"))
+                {
+                }
+                Assert.Contains("\"b:False\"", line);
+            }
+        }
+        finally
+        {
+            host.Stop();
+        }
     }
 
     [Fact]

@@ -16,7 +16,8 @@ public enum PeerState
     JoinedLobby,
     Joining,
     Joined,
-    Leaving
+    Leaving,
+    Disconnected
 }
 
 /// <summary>
@@ -76,11 +77,11 @@ public static class PhotonNetwork
 
     /// <summary>
     ///   Connects to the cloud and joins its lobby (OnJoinedLobby); when it cannot be reached the state goes back to
-    ///   PeerCreated.
+    ///   PeerCreated, and a connection that drops leaves Disconnected.
     /// </summary>
     public static bool ConnectUsingSettings(string gameVersion)
     {
-        if (connectionStateDetailed != PeerState.PeerCreated)
+        if (connectionStateDetailed != PeerState.PeerCreated && connectionStateDetailed != PeerState.Disconnected)
         {
             Debug.Log("Photon: ConnectUsingSettings while " + connectionStateDetailed);
             return false;
@@ -122,8 +123,8 @@ public static class PhotonNetwork
     }
 
     /// <summary>
-    ///   Closes the connection after what was sent; the state is PeerCreated at once and OnDisconnectedFromPhoton
-    ///   follows on the next frame.
+    ///   Closes the connection after what was sent; the state is Disconnected at once and OnDisconnectedFromPhoton
+    ///   follows on the next frame. With no connection the state is PeerCreated.
     /// </summary>
     public static void Disconnect()
     {
@@ -131,6 +132,7 @@ public static class PhotonNetwork
         Clear();
         if (link != null)
         {
+            connectionStateDetailed = PeerState.Disconnected;
             link.Close();
             Engine.Post(() => Engine.Broadcast("OnDisconnectedFromPhoton"));
         }
@@ -192,6 +194,7 @@ public static class PhotonNetwork
         Clear();
         if (connected)
         {
+            connectionStateDetailed = PeerState.Disconnected;
             Engine.Broadcast("OnDisconnectedFromPhoton");
         }
     }
