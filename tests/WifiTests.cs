@@ -11,7 +11,8 @@ using Xunit;
 
 /// <summary>
 ///   Wifi play: this game hosts on the Wifi port 5050 and the other game is a raw TCP peer speaking the legacy
-///   networking's line protocol; then the receivers' rules and the join and back paths of the setup screen.
+///   networking's line protocol, or joins a raw host there for the match results; then the receivers' rules and the
+///   join and back paths of the setup screen.
 /// </summary>
 public class WifiTests : GameTest
 {
